@@ -8,7 +8,6 @@ using System.Drawing.Imaging;
 using System.IO;
 
 using VellevanX.Core.Utility;
-using VellevanX.Core.InputParameter;
 using VellevanX.Core.Helpers;
 using VellevanX.Core.Logger;
 
@@ -48,7 +47,7 @@ namespace Preview
             {
                 
                 Logger.SystemEventLog.WriteMessage("Vellevan Server, Version 0.1.0", ex.Message, System.Diagnostics.EventLogEntryType.Warning, 4097);
-                img = Core.Helpers.ImageUtil.CreateThumbnail(AppDomain.CurrentDomain.BaseDirectory + "/Images/0x0.jpg", 1, 1, 50);
+                img = VellevanX.Core.Helpers.ImageUtil.CreateThumbnail(AppDomain.CurrentDomain.BaseDirectory + "/Images/0x0.jpg", 1, 1, 50);
                 // Zero expiry keeps the placeholder from being cached in place of the real image.
                 maxAge = 0;
             }
@@ -77,10 +76,10 @@ namespace Preview
                     Response.ContentType = "image/jpeg";
                     img.Save(Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
-                Response.End();
-
                 try { File.Delete(tempFileName); }
                 catch (Exception) { }
+
+                Response.End();
             }
         }
     }

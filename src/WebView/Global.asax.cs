@@ -5,14 +5,8 @@ using System.Web.SessionState;
 using System.Configuration;
 using System.Diagnostics;
 using VellevanX.Core;
-using VellevanX.Core.Database;
 using VellevanX.Core.Helpers;
-using VellevanX.Core.Interfaces;
 using VellevanX.Core.Logger;
-using VellevanX.Core.MetricLogging;
-using VellevanX.Core.NetworkData;
-using VellevanX.Core.SceneInfo;
-using VellevanX.Core.Update;
 using VellevanX.Core.Utility;
 
 

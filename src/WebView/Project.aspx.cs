@@ -11,14 +11,13 @@ using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 using System.Data.SqlClient;
 using System.Web.Caching;
-using LandaLin.Core.Helpers;
-using LandaLin.Core.DataAccessServices;
-using LandaLin.Core.Utility;
-using LandaLin.Core;
-using LandaLin.Core.Exceptions;
-using LandaLin.Core.Managers;
-using LandaLin.Core.Schemas.RendererProject;
-using LandaLin.Core.Objects;
+using VellevanX.Core.Helpers;
+using VellevanX.Core.DataAccessServices;
+using VellevanX.Core.Utility;
+using VellevanX.Core;
+using VellevanX.Core.Managers;
+using VellevanX.Core.Schemas.RendererProject;
+using VellevanX.Core.Objects;
 
 namespace WebView
 {
@@ -53,7 +52,7 @@ namespace WebView
                 {
                     try
                     {
-                        LandaLin.Core.Logger.Logger.SystemEventLog.WriteMessage("Vellevan Server, Version 0.1.0", "FileUpload.Page_Load: invalid post format: <" + Request.RawUrl + ">", System.Diagnostics.EventLogEntryType.Warning, 4097, 0);
+                        VellevanX.Core.Logger.Logger.SystemEventLog.WriteMessage("Vellevan Server, Version 0.1.0", "FileUpload.Page_Load: invalid post format: <" + Request.RawUrl + ">", System.Diagnostics.EventLogEntryType.Warning, 4097, 0);
                     }
                     catch
                     {
@@ -118,11 +117,11 @@ namespace WebView
                             try
                             {
                                 int xmlSize = 0;
-                                LandaLin.Core.Schemas.UserProject.Project projectXML = accessObject.GetUserProjectXML(picaOrder.OrderItems[int.Parse(orderLine)].UserProjectPK, ref xmlSize, ref retCode);
+                                VellevanX.Core.Schemas.UserProject.Project projectXML = accessObject.GetUserProjectXML(picaOrder.OrderItems[int.Parse(orderLine)].UserProjectPK, ref xmlSize, ref retCode);
 
                                 if (projectXML.type == 9)
                                 {
-                                    XDocument xDocument = XDocument.Parse(((LandaLin.Core.Schemas.UserProject.t_caption)projectXML.pages.page[0].graphicItems[0]).text.Replace("\\", ""));
+                                    XDocument xDocument = XDocument.Parse(((VellevanX.Core.Schemas.UserProject.t_caption)projectXML.pages.page[0].graphicItems[0]).text.Replace("\\", ""));
                                     XAttribute attribute = xDocument.Root.Attribute("thumburl");
                                     Response.Redirect(attribute.Value);
                                 }
@@ -204,7 +203,7 @@ namespace WebView
             {
                 try
                 {
-                    LandaLin.Core.Logger.Logger.SystemEventLog.WriteException("Vellevan Server, Version 0.1.0", ex, 4097, 0);
+                    VellevanX.Core.Logger.Logger.SystemEventLog.WriteException("Vellevan Server, Version 0.1.0", ex, 4097, 0);
                 }
                 catch
                 {
@@ -940,7 +939,7 @@ namespace WebView
             {
                 try
                 {
-                    LandaLin.Core.Logger.Logger.SystemEventLog.WriteException("Vellevan Server, Version 0.1.0", ex, 4097, 0);
+                    VellevanX.Core.Logger.Logger.SystemEventLog.WriteException("Vellevan Server, Version 0.1.0", ex, 4097, 0);
                 }
                 catch
                 {
