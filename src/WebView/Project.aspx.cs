@@ -96,6 +96,10 @@ namespace WebView
                         }
                         prefix = "ViewImage.aspx?ID=" + (newFormat ? accessObject.GetProjectPreviewPath(projectID, sharePK, true) : accessObject.GetOldProjectPreviewPath(projectID)) + "/";
                     }
+                    catch (System.Threading.ThreadAbortException)
+                    {
+                        throw;
+                    }
                     catch (System.Exception)
                     {
                         Response.Redirect("Error.htm");
@@ -130,6 +134,10 @@ namespace WebView
                                     orderLine = string.Empty;
                                     projectCollateral = accessObject.GetUserOrderRendererXML(orderNumber, orderLine, ref retCode);
                                 }
+                            }
+                            catch (System.Threading.ThreadAbortException)
+                            {
+                                throw;
                             }
                             catch (System.Exception)
                             {
