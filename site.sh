@@ -13,7 +13,7 @@ url=http://127.0.0.1:8088
 s3=http://127.0.0.1:5000
 
 install() {
-    DEBIAN_FRONTEND=noninteractive apt-get install -y -q mono-devel libgdiplus mono-fastcgi-server4 nginx postgresql curl
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -q mono-devel libgdiplus mono-fastcgi-server4 nginx postgresql curl chromium
 }
 
 as_postgres() {

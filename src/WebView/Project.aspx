@@ -5,7 +5,11 @@
     <title>Vellevan Project View</title>
     <style type="text/css">
         .view, .navigation { display: none; }
-        .view { position: relative; margin: 10px auto; }
+        .view { position: relative; margin: 10px auto; overflow: hidden; white-space: nowrap; }
+        .page { position: relative; display: inline-block; vertical-align: top; }
+        .view img { vertical-align: top; }
+        .overlay { position: absolute; top: 0px; pointer-events: none; }
+        .overlay:not([src]) { visibility: hidden; }
         .navigation { text-align: center; }
         #ZoomDiv { display: none; position: fixed; top: 0; left: 0; width: 100%; height: 100%; background: rgba(0, 0, 0, 0.8); text-align: center; z-index: 10; }
         #ZoomImg { max-width: 95%; max-height: 95%; margin-top: 1%; }
@@ -35,10 +39,12 @@
         <asp:Literal ID="coverSrc" runat="server" />
     </div>
     <div id="MainSrcDiv" runat="server" class="view">
-        <div id="MainPhotoLeftDiv" runat="server">
-            <img id="leftOverlayImg" runat="server" alt="" style="position: absolute; top: 0px;" />
-            <img id="photoLeft" runat="server" alt="" onclick="javascript:ZoomPictureByID('#photoLeft')" /><img id="photoRight" runat="server" alt="" onclick="javascript:ZoomPictureByID('#photoRight')" />
-            <img id="rightOverlayImg" runat="server" alt="" style="position: absolute; top: 0px;" />
+        <div id="MainPhotoLeftDiv" runat="server" class="page">
+            <img id="leftOverlayImg" runat="server" alt="" class="overlay" />
+            <img id="photoLeft" runat="server" alt="" onclick="javascript:ZoomPictureByID('#photoLeft')" />
+        </div><div id="MainPhotoRightDiv" class="page">
+            <img id="rightOverlayImg" runat="server" alt="" class="overlay" />
+            <img id="photoRight" runat="server" alt="" onclick="javascript:ZoomPictureByID('#photoRight')" />
         </div>
     </div>
     <div id="PrintSrcDiv" runat="server" class="view">
@@ -51,10 +57,10 @@
         <asp:Literal ID="backSrcImg" runat="server" />
     </div>
     <div id="MainNavigationDiv" class="navigation">
-        <a id="previousPage" href="javascript:PreviousPage()">&laquo; Previous</a> | <a id="nextPage" href="javascript:NextPage()">Next &raquo;</a>
+        <button type="button" id="previousPage" onclick="PreviousPage()">&laquo; Previous</button> <button type="button" id="nextPage" onclick="NextPage()">Next &raquo;</button>
     </div>
     <div id="PrintNavigationDiv" class="navigation">
-        <a id="previousPrint" href="javascript:PreviousPage()">&laquo; Previous print</a> | <a id="nextPrint" href="javascript:NextPage()">Next print &raquo;</a>
+        <button type="button" id="previousPrint" onclick="PreviousPage()">&laquo; Previous print</button> <button type="button" id="nextPrint" onclick="NextPage()">Next print &raquo;</button>
     </div>
     <asp:Image ID="buynowButton" runat="server" AlternateText="Buy now" onclick="javascript:window.location.href = orderPageURL;" />
     <div id="ZoomDiv" onclick="javascript:$(this).hide()"><img id="ZoomImg" alt="" /></div>

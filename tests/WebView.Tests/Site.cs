@@ -16,6 +16,7 @@ namespace WebView.Tests
     /// </summary>
     internal static class Site
     {
+        public const string Url = "http://127.0.0.1:8088/";
         public static readonly string Root = FindRoot(AppContext.BaseDirectory);
         private static readonly HttpClient Local = Client(IPAddress.Loopback);
 
@@ -52,7 +53,7 @@ namespace WebView.Tests
                     return new NetworkStream(socket, true);
                 }
             };
-            return new HttpClient(handler) { BaseAddress = new Uri("http://127.0.0.1:8088/") };
+            return new HttpClient(handler) { BaseAddress = new Uri(Url) };
         }
 
         public static void Sql(string sql, params object[] values)
