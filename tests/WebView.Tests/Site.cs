@@ -80,7 +80,9 @@ namespace WebView.Tests
 
         public static string[] Metrics()
         {
-            using var reader = new StreamReader(new FileStream(Path.Combine(Root, "run/metrics.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+            string path = Path.Combine(Root, "run/metrics.log");
+            if (!File.Exists(path)) return new string[0];
+            using var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
             return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries);
         }
 
