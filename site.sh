@@ -34,6 +34,7 @@ start() {
     dotnet build "$root/VellevanX.slnx" -nologo -v q
     mkdir -p "$run/eventlog"
 
+    pg_lsclusters -h | grep -q "^15 main " || pg_createcluster 15 main
     pg_ctlcluster 15 main status >/dev/null || pg_ctlcluster 15 main start
     as_postgres psql -tAc "SELECT 1 FROM pg_roles WHERE rolname = 'vellevan'" | grep -q 1 ||
         as_postgres psql -qc "CREATE ROLE vellevan LOGIN PASSWORD 'vellevan'"
