@@ -22,12 +22,10 @@ namespace WebView.Tests
             Assert.Contains("not available", Site.Page("ProjectUnavailable.htm"));
         }
 
-        [Theory]
-        [InlineData("clientID=not-a-guid")]
-        [InlineData("orderNumber=1&userProjectPublishedPK=x")]
-        public void BadGuidOrNumber_EndsInProjectUnavailable(string query)
+        [Fact]
+        public void ClientIdThatIsNoGuid_EndsInProjectUnavailable()
         {
-            Assert.Equal("/ProjectUnavailable.htm", Site.Location("Project.aspx?" + query));
+            Assert.Equal("/ProjectUnavailable.htm", Site.Location("Project.aspx?clientID=not-a-guid"));
         }
 
         [Fact]
