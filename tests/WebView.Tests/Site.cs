@@ -19,6 +19,8 @@ namespace WebView.Tests
         public const string Url = "http://127.0.0.1:8088/";
         public static readonly string Root = FindRoot(AppContext.BaseDirectory);
         private static readonly HttpClient Local = Client(IPAddress.Loopback);
+        private static readonly string Database = File.ReadAllLines(Path.Combine(Root, "src/WebView/App_Data/pilot.txt"))
+            .First(l => l.StartsWith("DatabaseConnection=")).Substring("DatabaseConnection=".Length);
 
         public static HttpResponseMessage Get(string path, HttpClient client = null)
         {
@@ -58,8 +60,7 @@ namespace WebView.Tests
 
         public static void Sql(string sql, params object[] values)
         {
-            string pilot = File.ReadAllLines(Path.Combine(Root, "src/WebView/App_Data/pilot.txt")).First(l => l.StartsWith("DatabaseConnection="));
-            using var connection = new NpgsqlConnection(pilot.Substring("DatabaseConnection=".Length));
+            using var connection = new NpgsqlConnection(Database);
             connection.Open();
             using var command = new NpgsqlCommand(sql, connection);
             for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("p" + i, values[i]);
