@@ -232,7 +232,7 @@ namespace WebView
                 val = BitConverter.ToUInt32(Request.UserHostAddress.Split('.').Select(n => byte.Parse(n)).ToArray(), 0);
 
                 string[] arrIpFrom = Pilot.Access["VellevanIPAddressList"].Split(',');
-                string[] arrIpTo = Pilot.Access["VellevanIPAddressList"].Split(',');
+                string[] arrIpTo = Pilot.Access["VellevanIPMaskList"].Split(',');
 
                 for (int i = 0; i < arrIpFrom.Length; i++)
                 {

@@ -85,6 +85,7 @@ namespace WebView.Tests
 
             Assert.Contains("var photoList= new Array('ViewImage.aspx?ID=published/" + published + "/a.jpg');", page);
             Assert.Equal("/Error.htm", Site.Location("Project.aspx?userProjectPublishedPK=" + published, Site.Client(IPAddress.Parse("127.0.0.2"))));
+            Assert.Equal("/Error.htm", Site.Location("Project.aspx?userProjectPublishedPK=" + published, Site.Client(IPAddress.Parse("127.0.0.3"))));
             Assert.Contains("went wrong", Site.Page("Error.htm"));
         }
 
