@@ -296,6 +296,8 @@ namespace WebView
                 case "61":
                 case "62":
                 case "63":
+                case "64":
+                case "65":
                     SetPhotoPanelPage();
                     break;
                 default:

@@ -29,6 +29,7 @@ namespace WebView.Tests
         [InlineData("40", null, "'c','p1','p2','p3'", "4")]                    // prints
         [InlineData("500", null, "'p1','p2','p3'", "1")]                       // canvas
         [InlineData("62", null, "'p1','p2','p3'", "1")]                        // photo panel
+        [InlineData(null, "PHL61234", "'p1','p2','p3'", "1")]                  // six-panel photo panel, by its SKU
         [InlineData("0", null, "'images/backcover.png','p1','p2','p3'", "3")]  // book
         [InlineData(null, "PCCL1234", "'p1','p2','p3'", "3")]                  // calendar, by its SKU
         public void EachLayout_ListsItsPicturesAndPageCount(string style, string sku, string photoList, string pageCount)
