@@ -76,6 +76,7 @@ namespace Preview
                     Response.ContentType = "image/jpeg";
                     img.Save(Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
+                img.Dispose();
                 try { File.Delete(tempFileName); }
                 catch (Exception) { }
 

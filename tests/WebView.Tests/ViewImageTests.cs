@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using Xunit;
 
@@ -11,10 +12,11 @@ namespace WebView.Tests
     public class ViewImageTests
     {
         [Fact]
-        public void PngKeyInTheWebviewBucket_ComesBackAsPng_CacheableForADay()
+        public void PngKeyInTheWebviewBucket_ComesBackAsPng_CacheableForADay_LeavingNoTempFile()
         {
             string key = Site.NewKey() + "/wide.PNG";
             Site.PutObject("webview", key, File.ReadAllBytes("Data/wide.png"));
+            string[] tempFiles = Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp");
 
             HttpResponseMessage response = Site.Get("ViewImage.aspx?ID=" + key);
             byte[] png = response.Content.ReadAsByteArrayAsync().Result;
@@ -22,6 +24,7 @@ namespace WebView.Tests
             Assert.Equal("image/png", response.Content.Headers.ContentType.MediaType);
             Assert.Equal((3, 2), (png[19], png[23]));
             Assert.True(response.Content.Headers.Expires > DateTimeOffset.UtcNow.AddHours(23));
+            Assert.Empty(Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp").Except(tempFiles));
         }
 
         [Fact]
