@@ -5,7 +5,7 @@ using Xunit;
 namespace WebView.Tests
 {
     /// <summary>
-    /// The page by product style (J6): what each layout writes for the page's script.
+    /// The page by product style: what each layout writes for the page's script.
     /// </summary>
     public class LayoutTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 namespace WebView.Tests
 {
     /// <summary>
-    /// Project.aspx: orders (J3), published projects (J4), shares (J5), bad requests (J7) and view metrics (J8).
+    /// Project.aspx: orders, published projects, shares, bad requests and view metrics.
     /// </summary>
     public class ProjectTests
     {

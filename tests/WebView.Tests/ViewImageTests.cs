@@ -7,7 +7,7 @@ using Xunit;
 namespace WebView.Tests
 {
     /// <summary>
-    /// ViewImage.aspx (J2): the picture under the key from the webview bucket, else the renderer bucket, else a 1x1 JPEG.
+    /// ViewImage.aspx: the picture under the key from the webview bucket, else the renderer bucket, else a 1x1 JPEG.
     /// </summary>
     public class ViewImageTests
     {

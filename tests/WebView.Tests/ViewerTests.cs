@@ -7,7 +7,7 @@ using Xunit;
 namespace WebView.Tests
 {
     /// <summary>
-    /// The viewer's script in headless Chromium (J6): cover, pages, back cover, zoom and buy now.
+    /// The viewer's script in headless Chromium: cover, pages, back cover, zoom and buy now.
     /// </summary>
     public class ViewerTests
     {
