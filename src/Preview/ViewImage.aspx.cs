@@ -33,8 +33,8 @@ namespace Preview
             {
                 if (id == null || id == string.Empty) throw new Exception("No parameters");
 
-                S3Helper s3HelperAP30 = new S3Helper(Pilot.Access["webviewBucket"], false);
-                if (!s3HelperAP30.GetFileFromS3(id, tempFileName, 2, 1d))
+                S3Helper s3HelperWebview = new S3Helper(Pilot.Access["webviewBucket"], false);
+                if (!s3HelperWebview.GetFileFromS3(id, tempFileName, 2, 1d))
                 {
                     //  Try fetching remotely, but without caching the results
                     S3Helper s3HelperRendererFinish = S3Helper.GetS3HelperForRendererBucket(false);
