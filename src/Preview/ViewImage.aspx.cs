@@ -47,7 +47,7 @@ namespace Preview
             {
                 
                 Logger.SystemEventLog.WriteMessage("Vellevan Server, Version 0.1.0", ex.Message, System.Diagnostics.EventLogEntryType.Warning, 4097);
-                img = VellevanX.Core.Helpers.ImageUtil.CreateThumbnail(AppDomain.CurrentDomain.BaseDirectory + "/Images/0x0.jpg", 1, 1, 50);
+                img = ImageUtil.CreateThumbnail(AppDomain.CurrentDomain.BaseDirectory + "/Images/0x0.jpg", 1, 1, 50);
                 // Zero expiry keeps the placeholder from being cached in place of the real image.
                 maxAge = 0;
             }
@@ -74,7 +74,7 @@ namespace Preview
                 else
                 {
                     Response.ContentType = "image/jpeg";
-                    img.Save(Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    img.Save(Response.OutputStream, ImageFormat.Jpeg);
                 }
                 img.Dispose();
                 try { File.Delete(tempFileName); }

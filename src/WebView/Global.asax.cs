@@ -26,7 +26,7 @@ namespace WebView
                 EventLog.CreateEventSource("Vellevan Server, Version 0.1.0", "Application");
 
             // Pilot must be initialized before any page reads Pilot.Access.
-            Pilot.Initialize(System.Configuration.ConfigurationManager.AppSettings["pilotFilePath"], "WebView", false);
+            Pilot.Initialize(ConfigurationManager.AppSettings["pilotFilePath"], "WebView", false);
             
         }
 
