@@ -225,21 +225,21 @@ namespace WebView
         {
             try
             {
-                uint val;
-                uint val1;
-                uint val2;
+                uint clientAddress;
+                uint allowedAddress;
+                uint mask;
 
-                val = BitConverter.ToUInt32(Request.UserHostAddress.Split('.').Select(n => byte.Parse(n)).ToArray(), 0);
+                clientAddress = BitConverter.ToUInt32(Request.UserHostAddress.Split('.').Select(n => byte.Parse(n)).ToArray(), 0);
 
-                string[] arrIpFrom = Pilot.Access["VellevanIPAddressList"].Split(',');
-                string[] arrIpTo = Pilot.Access["VellevanIPMaskList"].Split(',');
+                string[] arrIpAddress = Pilot.Access["VellevanIPAddressList"].Split(',');
+                string[] arrIpMask = Pilot.Access["VellevanIPMaskList"].Split(',');
 
-                for (int i = 0; i < arrIpFrom.Length; i++)
+                for (int i = 0; i < arrIpAddress.Length; i++)
                 {
-                    val1 = BitConverter.ToUInt32(arrIpFrom[i].Split('.').Select(n => byte.Parse(n)).ToArray(), 0);
-                    val2 = BitConverter.ToUInt32(arrIpTo[i].Split('.').Select(n => byte.Parse(n)).ToArray(), 0);
+                    allowedAddress = BitConverter.ToUInt32(arrIpAddress[i].Split('.').Select(n => byte.Parse(n)).ToArray(), 0);
+                    mask = BitConverter.ToUInt32(arrIpMask[i].Split('.').Select(n => byte.Parse(n)).ToArray(), 0);
 
-                    if ((val1 & val2) == (val & val2))
+                    if ((allowedAddress & mask) == (clientAddress & mask))
                         return true;
                 }
 
