@@ -73,7 +73,6 @@ namespace WebView
 
                         DALUserProject accessObject = new DALUserProject();
                         ReturnCodes retCode = (ReturnCodes)(-1);
-                        string errMessage = string.Empty;
 
                         projectCollateral = accessObject.GetUserProjectRendererXML(projectID, sharePK, ref retCode, true);     /* hit database. store the collateral data object for rendering */
                         if (retCode != ReturnCodes.RETCODE_SUCCESS)
