@@ -114,13 +114,13 @@ namespace WebView
                     if (retCode != ReturnCodes.RETCODE_SUCCESS)
                     {
                         //retrieve order
-                        VellevanOrder picaOrder = new VellevanOrder();
-                        if (picaOrder.GetOrder(orderNumber))
+                        VellevanOrder vellevanOrder = new VellevanOrder();
+                        if (vellevanOrder.GetOrder(orderNumber))
                         {
                             try
                             {
                                 int xmlSize = 0;
-                                VellevanX.Core.Schemas.UserProject.Project projectXML = accessObject.GetUserProjectXML(picaOrder.OrderItems[int.Parse(orderLine)].UserProjectPK, ref xmlSize, ref retCode);
+                                VellevanX.Core.Schemas.UserProject.Project projectXML = accessObject.GetUserProjectXML(vellevanOrder.OrderItems[int.Parse(orderLine)].UserProjectPK, ref xmlSize, ref retCode);
 
                                 if (projectXML.type == 9)
                                 {
